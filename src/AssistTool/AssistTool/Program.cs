@@ -1,0 +1,17 @@
+using AssistTool.src;
+using AssistTool.src.Command;
+using AssistTool.src.Common;
+using AssistTool.Properties;
+
+
+namespace AssistTool
+{
+    class Program
+    {
+        static int Main(string[] args)
+        {
+            PortCheckExcuter excuter = new PortCheckExcuter();
+            return excuter.PortCheckExecute(args);
+        }
+    }
+}
