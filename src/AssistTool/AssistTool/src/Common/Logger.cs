@@ -47,7 +47,7 @@ namespace AssistTool.src.Common
             // ログ出力
             lock (lock_obj_)
             {
-                debug_.InfoLog(msg);
+                debug_.InfoLog(createLogMessage(msg));
             }
         }
 
@@ -60,7 +60,7 @@ namespace AssistTool.src.Common
             // ログ出力
             lock (lock_obj_)
             {
-                debug_.ErrorLog(msg);
+                debug_.ErrorLog(createLogMessage(msg));
             }
         }
 
@@ -73,7 +73,7 @@ namespace AssistTool.src.Common
             // ログ出力
             lock (lock_obj_)
             {
-                debug_.WarnLog(msg);
+                debug_.WarnLog(createLogMessage(msg));
             }
         }
 
@@ -86,7 +86,7 @@ namespace AssistTool.src.Common
             // ログ出力
             lock (lock_obj_)
             {
-                debug_.DebugLog(msg);
+                debug_.DebugLog(createLogMessage(msg));
             }
         }
 
