@@ -2,6 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Threading;
+using Xunit;
+
+// 実行どうしはポート、OpenVPN ログ、証明書ストアを共有するので、一つずつ実行する
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace AssistTool.Tests
 {
@@ -36,6 +41,22 @@ namespace AssistTool.Tests
                 process.WaitForExit();
                 return new AssistToolRun { ExitCode = process.ExitCode, Output = output, ProcessId = process.Id };
             }
+        }
+
+        /// <summary>
+        /// stubs/start の OpenVPN (20000, 20001) が待ち受けるまで待つ (接続毎に再起動して約 1 秒閉じるため)
+        /// </summary>
+        public static void WaitForOpenVPN()
+        {
+            for (int count = 0; count < 50 && !(Listening(20000) && Listening(20001)); count++)
+            {
+                Thread.Sleep(100);
+            }
+        }
+
+        private static bool Listening(int port)
+        {
+            return File.ReadAllText("/proc/net/tcp").Contains(":" + port.ToString("X4") + " 00000000:0000 0A");
         }
     }
 }

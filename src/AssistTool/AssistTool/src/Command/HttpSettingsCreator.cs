@@ -192,7 +192,8 @@ namespace AssistTool.src.Command
                             }
                             param.Flags |= CspProviderFlags.UseExistingKey;
 
-                            using (var newCsp = new RSACryptoServiceProvider(param))
+                            // 鍵コンテナ名が無い鍵(Mono)は、その鍵自身で署名する
+                            using (var newCsp = string.IsNullOrEmpty(param.KeyContainerName) ? csp : new RSACryptoServiceProvider(param))
                             {
                                 byte[] signFileBytes = newCsp.SignData(sendBytes, "SHA256");
                                 retSignFileValue = BitConverter.ToString(signFileBytes).Replace("-", string.Empty);
