@@ -1,7 +1,8 @@
 // スタンドイン: ポートチェックサーバの代替 (本物のサーバはここでは利用できないため)。
 // localhost の指定ポート(既定 8080)で、AssistTool が呼ぶ API だけを実際の処理で返す。
 //   GET  認証用文字列の発行 (Cookie のセッションに保持)
-//   POST 署名の検証後、ホスト名の各ポートへ接続し、結果を JSON で返す
+//   POST 署名の検証後、ホスト名の各ポートへ TCP で接続するか (OpenVPN)、UDP でデータを送って返ってくるか
+//        (ストリーミング) を確かめ、結果を JSON で返す
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -22,6 +23,7 @@ namespace CheckServer
     {
         const string UrlGetAPIAuth = "hlsapi/angel/service/auth_cert/asstool_authentication_cert";
         const string UrlPostAPIOpenvpn = "hlsapi/angel/service/match_checkconnect_openvpn/put_openvpn_checkconnect";
+        const string UrlPostAPIStreaming = "hlsapi/angel/service/match_checkconnect_streaming/post_streaming_checkconnect";
 
         // セッションID -> 認証用文字列
         static readonly ConcurrentDictionary<string, string> sessions = new ConcurrentDictionary<string, string>();
@@ -62,7 +64,7 @@ namespace CheckServer
                 context.Response.AddHeader("Set-Cookie", "session=" + session + "; Path=/");
                 return 200;
             }
-            if (context.Request.HttpMethod != "POST" || path != UrlPostAPIOpenvpn)
+            if (context.Request.HttpMethod != "POST" || (path != UrlPostAPIOpenvpn && path != UrlPostAPIStreaming))
             {
                 return 404;
             }
@@ -86,7 +88,7 @@ namespace CheckServer
             var checks = request["data"].Select(item => Task.Factory.StartNew(() => new
             {
                 port = (int)item["port"],
-                status = TcpReaches(hostName, (int)item["port"]) ? "success" : "failure",
+                status = (path == UrlPostAPIOpenvpn ? TcpReaches(hostName, (int)item["port"]) : UdpEchoes(hostName, (int)item["port"], (string)item["data"])) ? "success" : "failure",
             }, TaskCreationOptions.LongRunning)).ToArray();
             body = JsonConvert.SerializeObject(new { message = "OK", results = checks.Select(task => task.Result) });
             return 200;
@@ -135,6 +137,32 @@ namespace CheckServer
             {
                 return false;
             }
+        }
+
+        // UDP で送ったデータが、そのポートから返ってきたか (ツールがポートを開くまで、1 秒ほど送り直す)
+        static bool UdpEchoes(string hostName, int port, string data)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(data);
+            using (UdpClient client = new UdpClient())
+            {
+                client.Client.ReceiveTimeout = 200;
+                for (int count = 0; count < 5; count++)
+                {
+                    try
+                    {
+                        client.Send(bytes, bytes.Length, hostName, port);
+                        IPEndPoint from = null;
+                        if (client.Receive(ref from).SequenceEqual(bytes) && from.Port == port)
+                        {
+                            return true;
+                        }
+                    }
+                    catch (SocketException)
+                    {
+                    }
+                }
+            }
+            return false;
         }
     }
 }
