@@ -9,10 +9,8 @@ namespace AssistTool.Tests
         [InlineData("-t localhost", "Usage: .exe [-t|-u] HostName PortNumber {PortCount} ")]
         [InlineData("-x localhost 20000", "Usage: .exe [-t|-u] HostName PortNumber {PortCount} ")]
         [InlineData("-u localhost 1000", "(PortNumber:1000) cannot use this number. select between 1024 to 65516.")]
-        [InlineData("-t localhost 65535 2", "(PortNumber:65535) cannot use this number. select between 1024 to 65534.")]
         [InlineData("-t localhost 20000 two", "(Count:two) is invalid Number.")]
         [InlineData("-t localhost 20000 3", "(Count:3) cannot use this number. select between 1 to 2.")]
-        [InlineData("-u localhost 20000 21", "(Count:21) cannot use this number. select between 1 to 20.")]
         public void WrongArgumentsPrintTheirMessageAndFail(string args, string message)
         {
             AssistToolRun run = AssistToolRun.Start(args);

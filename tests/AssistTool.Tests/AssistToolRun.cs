@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -44,19 +45,14 @@ namespace AssistTool.Tests
         }
 
         /// <summary>
-        /// stubs/start の OpenVPN (20000, 20001) が待ち受けるまで待つ (接続毎に再起動して約 1 秒閉じるため)
+        /// ポートが待ち受けるまで待つ (stubs/start の OpenVPN は接続毎に再起動して約 1 秒閉じる)
         /// </summary>
-        public static void WaitForOpenVPN()
+        public static void WaitForListening(params int[] ports)
         {
-            for (int count = 0; count < 50 && !(Listening(20000) && Listening(20001)); count++)
+            for (int count = 0; count < 50 && !ports.All(port => File.ReadAllText("/proc/net/tcp").Contains(":" + port.ToString("X4") + " 00000000:0000 0A")); count++)
             {
                 Thread.Sleep(100);
             }
-        }
-
-        private static bool Listening(int port)
-        {
-            return File.ReadAllText("/proc/net/tcp").Contains(":" + port.ToString("X4") + " 00000000:0000 0A");
         }
     }
 }

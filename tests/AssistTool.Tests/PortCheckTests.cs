@@ -11,7 +11,7 @@ namespace AssistTool.Tests
         [Fact]
         public void TcpCheckReportsEachOpenVPNPortSuccess()
         {
-            AssistToolRun.WaitForOpenVPN();
+            AssistToolRun.WaitForListening(20000, 20001);
             AssistToolRun run = AssistToolRun.Start("-t localhost 20000");
 
             Assert.Contains("-RESULT TCP 20000 Success.\n-RESULT TCP 20001 Success.\n", run.Output);
@@ -22,7 +22,7 @@ namespace AssistTool.Tests
         [Fact]
         public void TcpCheckReportsNGWhereNothingListens()
         {
-            AssistToolRun.WaitForOpenVPN();
+            AssistToolRun.WaitForListening(20000, 20001);
             AssistToolRun run = AssistToolRun.Start("-t localhost 19999");
 
             Assert.Contains("-RESULT TCP 19999 NG.\n-RESULT TCP 20000 Success.\n", run.Output);

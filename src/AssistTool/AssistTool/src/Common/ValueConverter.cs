@@ -25,7 +25,7 @@ namespace AssistTool.src.Common
                     break;
                 default:
                     // VM単位で連続したアクセスを行った際の制限
-                    if (code.ToString() == "429")
+                    if ((int)code == 429)
                     {
                         result = PortCheckResult.ERR_SERVER_ACCESS_LIMIT;
                     }
