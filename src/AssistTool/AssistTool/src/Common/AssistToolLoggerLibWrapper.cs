@@ -22,7 +22,7 @@ namespace AssistTool.src.Common
         }
 
         /// <summary>
-        /// 初期化(一時フォルダにログファイルを作成する)
+        /// 初期化(ログファイルを一時フォルダの ID とログ種別の名前にする)
         /// </summary>
         /// <param name="id">ログ識別用ID</param>
         /// <param name="tag">ログ種別</param>
