@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using AssistTool.Properties;
 using AssistTool.src.Command;
 using AssistTool.src.Common;
@@ -57,6 +60,45 @@ namespace AssistTool.Tests
 
             Assert.Contains(Resources.ResourceManager.GetString(message) + "\n", run.Output);
             Assert.Equal(255, run.ExitCode);
+        }
+
+        /// <summary>
+        /// 認証用文字列はすぐ返すが、ポートチェック要求にはタイムアウト(TimeOutPortCheckOneCheck_msec)の倍かかるサーバ
+        /// </summary>
+        [Theory]
+        [InlineData("-t localhost 20000")]
+        [InlineData("-u localhost 20100 1")]
+        public void ServerSlowerThanThePortCheckTimeoutPrintsTimeout(string args)
+        {
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:8082/");
+            listener.Start();
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    if (context.Request.HttpMethod == "POST")
+                    {
+                        Thread.Sleep(int.Parse(Resources.TimeOutPortCheckOneCheck_msec) * 2);
+                    }
+                    context.Response.AddHeader("Set-Cookie", "session=1");
+                    byte[] body = Encoding.UTF8.GetBytes("{\"message\":\"OK\",\"results\":[]}");
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+            try
+            {
+                AssistToolRun run = AssistToolRun.Start(args, RegistryWithUrl("http://localhost:8082"));
+
+                Assert.Contains(Resources.ErrMsgServerTimeout + "\n", run.Output);
+                Assert.Equal(255, run.ExitCode);
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         [Fact]

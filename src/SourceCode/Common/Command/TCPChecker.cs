@@ -72,7 +72,10 @@ namespace AssistTool.src.Command
             try
             {
                 Task<PortCheckResult>[] taskswait = tasks.ToArray();
-                Task.WaitAll(taskswait, int.Parse(Properties.Resources.TimeOutPortCheckOneCheck_msec));
+                if (!Task.WaitAll(taskswait, int.Parse(Properties.Resources.TimeOutPortCheckOneCheck_msec)))
+                {
+                    return PortCheckResult.ERR_TIMEOUT;
+                }
                 PortCheckResult httptaskResult = taskswait[0].Result;
 
                 if (httptaskResult != PortCheckResult.SUCCESS)
