@@ -10,8 +10,8 @@ namespace AssistTool
     {
         static int Main(string[] args)
         {
-            PortCheckExcuter excuter = new PortCheckExcuter();
-            return excuter.PortCheckExecute(args);
+            PortCheckExecuter executer = new PortCheckExecuter();
+            return executer.PortCheckExecute(args);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace AssistTool.src.Command
         ERROR_MASK = 0x03 << 4
     }
 
-    //判定結果詳細。ResulcCategoriesで識別可能な値にする。
+    //判定結果詳細。ResultCategoriesで識別可能な値にする。
     public enum PortCheckResult
     {
         SUCCESS = (int)ResultCategories.OK + 1,

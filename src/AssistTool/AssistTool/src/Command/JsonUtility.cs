@@ -64,11 +64,11 @@ namespace AssistTool.src.Command
         public string message { get; set; }
         
         [JsonProperty("results")]
-        public List<ReslutData> results { get; set; }
+        public List<ResultData> results { get; set; }
     }
 
 
-    public  class ReslutData
+    public  class ResultData
     {
         [JsonProperty("port")]
         public int port{ get; set; }
@@ -132,18 +132,18 @@ namespace AssistTool.src.Command
         /// </summary>
         public static JsonResponseBodyData DeserializeJsonResponseData(string jsonText)
         {
-            JsonResponseBodyData responce = null;
+            JsonResponseBodyData response = null;
 
             try
             {
-                responce = JsonConvert.DeserializeObject< JsonResponseBodyData > (jsonText);
+                response = JsonConvert.DeserializeObject< JsonResponseBodyData > (jsonText);
             }
             catch (Exception e)
             {
                 Common.Logger.Error("JsonResponseBodyData create Exception." + e.Message);
             }
 
-            return responce;
+            return response;
         }
 
     }

@@ -109,7 +109,7 @@ namespace AssistTool.src.Command
         private PortCheckResult UDPConnect(int portNumber, string sendData)
         {
             //送信データは作成済みで受け取る。(http側で行う)
-            IPEndPoint remoteIPEndPoint = new IPEndPoint(System.Net.IPAddress.Any, portNumber);
+            IPEndPoint localIPEndPoint = new IPEndPoint(System.Net.IPAddress.Any, portNumber);
 
             Logger.Debug("UDPConnect PortNumber: " + portNumber);
 
@@ -119,7 +119,7 @@ namespace AssistTool.src.Command
 
             try
             {
-                using (UdpClient client = new UdpClient(remoteIPEndPoint))
+                using (UdpClient client = new UdpClient(localIPEndPoint))
                 {
                     //先に受信処理を行い、受信に成功したら送信を行います。
 

@@ -9,7 +9,7 @@ namespace AssistTool.src
     /// <summary>
     ///  ポートチェック実行クラス
     /// </summary>
-    class PortCheckExcuter
+    class PortCheckExecuter
     {
         private void Usage()
         {
