@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using AssistTool.src.Command;
 using AssistTool.src.Common;
 using AssistTool.Properties;
@@ -97,7 +96,7 @@ namespace AssistTool.src
             ConfigurationInfo retInfo = new ConfigurationInfo();
             // 引数処理
             int argsIndex = 0;
-            if (Enumerable.Count(args) < 3 || Enumerable.Count(args) > 4)
+            if (args.Length < 3 || args.Length > 4)
             {
                 Usage();
                 return null;
@@ -118,11 +117,11 @@ namespace AssistTool.src
 
             // 引数4.ポート数（任意）
             int portCount = retInfo.PortCountDefault;
-            if (Enumerable.Count(args) == 4)
+            if (args.Length == 4)
             {
-                if (int.TryParse(args[Enumerable.Count(args) - 1], out portCount) == false)
+                if (int.TryParse(args[args.Length - 1], out portCount) == false)
                 {
-                    OutputControl.OutputMessage("(Count:" + args[Enumerable.Count(args) - 1] + ") is invalid Number.");
+                    OutputControl.OutputMessage("(Count:" + args[args.Length - 1] + ") is invalid Number.");
                     return null;
                 }
                 else if (portCount <= 0 || retInfo.PortCountDefault < portCount)

@@ -93,7 +93,7 @@ namespace AssistTool.src.Command
             {
                 store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
                 store.Open(OpenFlags.OpenExistingOnly);
-                X509Certificate2Collection collection = (X509Certificate2Collection)store.Certificates.Find(X509FindType.FindBySubjectName, subjectName, false);
+                X509Certificate2Collection collection = store.Certificates.Find(X509FindType.FindBySubjectName, subjectName, false);
 
                 if (collection.Count <= 0)
                 {
@@ -163,7 +163,7 @@ namespace AssistTool.src.Command
                     string retSignFileValue;
                     store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
                     store.Open(OpenFlags.OpenExistingOnly);
-                    X509Certificate2Collection collection = (X509Certificate2Collection)store.Certificates.Find(X509FindType.FindBySubjectName, subjectName, false);
+                    X509Certificate2Collection collection = store.Certificates.Find(X509FindType.FindBySubjectName, subjectName, false);
                     if (collection.Count <= 0)
                     {
                         Logger.Error("find Certificate. not available. FindBySubjectName:" + subjectName);

@@ -54,7 +54,7 @@ namespace AssistTool.src.Command
             {
                 System.IO.File.Copy(
                     Resources.OpenVPNLogDirectoryPath + "openvpn" + fileIndex.ToString() + ".log",
-                    System.IO.Path.GetTempPath() + "openvpn_new" + fileIndex.ToString() + ".log",
+                    newPath,
                     true);
 
                 using (System.IO.StreamReader _first = new System.IO.StreamReader(backPath))

@@ -106,8 +106,6 @@ namespace AssistTool.src.Common
             int line = sf.GetFileLineNumber();
 
             // 呼び出し元ファイル情報、メソッド情報、行数情報
-            string[] seps = { Environment.NewLine };
-            string[] lines = msg.Split(seps, StringSplitOptions.RemoveEmptyEntries);
             string retStr = String.Format(
                 "{0}{1}{2}",
                 (fileName != "") ? fileName + "," : fileName,
